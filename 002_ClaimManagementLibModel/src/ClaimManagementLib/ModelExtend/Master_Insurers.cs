@@ -1,0 +1,34 @@
+using System.ComponentModel;
+
+namespace ClaimManagementLib.ModelExtend
+{
+    public class Master_Insurers : IDataErrorInfo
+    {
+        #region IDataErrorInfo Members
+
+        /// <summary>
+        /// A null means the object as a whole reports no error.
+        /// </summary>
+        public string Error
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Returning an empty string for a column means that column shows no validation error.
+        /// </summary>
+        public string this[string columnName]
+        {
+            get
+            {
+                if ("Name" == columnName && string.IsNullOrEmpty(columnName))
+                    return "Please enter a Name";
+
+                return "";
+            }
+        }
+
+        #endregion
+        
+    }
+}
