@@ -51,6 +51,13 @@ namespace ClaimManagementLib.Model
         }
 
         /// <summary>
+        /// Reset to 0 before a survey's rows are inserted, so each insert makes a fresh row.
+        /// </summary>
+        [Ignore]
+        [NotMapped]
+        public long rowid { get; set; }
+
+        /// <summary>
         /// ref_no is the primary key, of at most 50 characters. Child rows use the same value in
         /// their ref_no. [Compute] makes OrmLite treat the column as computed.
         /// </summary>

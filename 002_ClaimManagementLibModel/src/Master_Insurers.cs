@@ -8,7 +8,7 @@ namespace ClaimManagementLib.Model
     /// <summary>
     /// Insurers referenced by claims through Claim_Details.Insurers_Id.
     /// </summary>
-    public class Master_Insurers
+    public partial class Master_Insurers
     {
         public Master_Insurers()
         {

@@ -18,6 +18,13 @@ namespace ClaimManagementLib.Model
             LastUpdate = DateTime.Now;
         }
 
+        /// <summary>
+        /// Reset to 0 before a survey's rows are inserted, so each insert makes a fresh row.
+        /// </summary>
+        [Ignore]
+        [NotMapped]
+        public long rowid { get; set; }
+
         [Key]
         [StringLength(32)]
         public string Guid { get; set; }
@@ -42,6 +49,8 @@ namespace ClaimManagementLib.Model
         public Nullable<decimal> Recommented1_Amount { get; set; }
 
         public Nullable<decimal> Recommented2_Amount { get; set; }
+
+        public Nullable<decimal> Recommented3_Amount { get; set; }
 
         public Nullable<decimal> Nil_Deprn_Amount { get; set; }
 

@@ -18,6 +18,13 @@ namespace ClaimManagementLib.Model
             Guid = System.Guid.NewGuid().ToString("N");
         }
 
+        /// <summary>
+        /// Reset to 0 before a survey's rows are inserted, so each insert makes a fresh row.
+        /// </summary>
+        [Ignore]
+        [NotMapped]
+        public long rowid { get; set; }
+
         [Key]
         [StringLength(32)]
         public string Guid { get; set; }

@@ -2,6 +2,7 @@ using Dapper;
 using System;
 using System.Data;
 using System.Data.SQLite;
+using System.IO;
 
 namespace Claim_Management.Library
 {
@@ -106,6 +107,21 @@ namespace Claim_Management.Library
             }
         }
         
+        /// <summary>
+        /// CREATES A MISSING DATABASE FILE FROM THE SHIPPED SCRIPT Data\ClaimManagement.sql.
+        /// </summary>
+        public void CreateDatabase(string dbPath)
+        {
+            if (File.Exists(dbPath))
+                return;
+            string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ClaimManagement.sql"));
+            using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + dbPath + ";"))
+            {
+                connection.Open();
+                connection.Execute(script);
+            }
+        }
+
         /// <summary>
         ///VACUUM
         ///vaccum removes the free space and re-allocates whole db.keeps the .db file size minimum possible.

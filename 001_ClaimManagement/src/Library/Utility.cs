@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ClaimManagementLib.Persistence;
-using ClaimManagementLib.Persistence.Dapper;
 using System.IO;
 using System.Reflection;
 using Microsoft.Win32;

@@ -1,6 +1,7 @@
 namespace Claim_Management.ViewModel {
     using System;
     using System.Collections.ObjectModel;
+    using System.Data;
     using System.Linq;
     using Dapper;
     using GalaSoft.MvvmLight;
@@ -180,7 +181,8 @@ namespace Claim_Management.ViewModel {
         }
 
         public void Save() {
-            var conn = DBHelper.Instance.DBFactory;
+            // As an IDbConnection, so Update is SimpleCRUD's and not SQLiteConnection's event.
+            IDbConnection conn = DBHelper.Instance.DBFactory;
             // A claim that already has a bill number is only updated; it never takes a new number.
             if(ClaimDetails.Bill_No != null && (int)ClaimDetails.Bill_No >0) {
                 conn.Update(ClaimDetails);

@@ -358,7 +358,8 @@ namespace Claim_Management.ViewModel
         /// </summary>
         public void SaveSurvey()
         {
-            var conn = DBHelper.Instance.DBFactory;
+            // As an IDbConnection, so Update is SimpleCRUD's and not SQLiteConnection's event.
+            IDbConnection conn = DBHelper.Instance.DBFactory;
              // The reference typed on screen is stamped on the claim before anything is written,
              // and the child rows take it from here.
              ClaimDetails.ref_no = Ref_No;

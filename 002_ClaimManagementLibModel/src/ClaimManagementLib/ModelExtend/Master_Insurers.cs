@@ -1,8 +1,8 @@
 using System.ComponentModel;
 
-namespace ClaimManagementLib.ModelExtend
+namespace ClaimManagementLib.Model
 {
-    public class Master_Insurers : IDataErrorInfo
+    public partial class Master_Insurers : IDataErrorInfo
     {
         #region IDataErrorInfo Members
 
@@ -21,7 +21,7 @@ namespace ClaimManagementLib.ModelExtend
         {
             get
             {
-                if ("Name" == columnName && string.IsNullOrEmpty(columnName))
+                if ("Name" == columnName && string.IsNullOrEmpty(Name))
                     return "Please enter a Name";
 
                 return "";
