@@ -74,12 +74,12 @@ namespace Claim_Management.View
             {
                 if (this.txtToEmail.Text.Length == 0)
                 {
-                    MessageBox.Show("To Email is requierd", Resources.Message);
+                    MessageBox.Show("To Email is requierd", Properties.Resources.Message);
                     return;
                 }
                 if (this.txtSubject.Text.Length == 0)
                 {
-                    MessageBox.Show("Subject is requierd", Resources.Message);
+                    MessageBox.Show("Subject is requierd", Properties.Resources.Message);
                     return;
                 }
                 try
