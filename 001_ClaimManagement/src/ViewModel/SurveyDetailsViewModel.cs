@@ -283,9 +283,10 @@ namespace Claim_Management.ViewModel
 
             foreach (var item in DBHelper.Instance.DBFactory.GetList<Master_Claim_Particulars>("where AssessmentType_ID="+SelectedClaimType.ID.ToString()).OrderBy(s => s.Display_Order).ToList())
             {
-                // The first match wins, and Subhead or Head can match. If two old rows share a
-                // Head, the text from the earlier one is carried over.
-                string particular = ol1.Where(s => ((s.Subhead == item.Subhead && s.Subhead != null) || (s.Head == item.head && s.Head != null))).Select(s => s.Particular).FirstOrDefault();
+                // A row with the same Subhead wins over one that only shares the Head, so a
+                // heading row does not blank the lines under it. Otherwise the first match wins:
+                // if two old rows share a Head, the text from the earlier one is carried over.
+                string particular = ol1.Where(s => ((s.Subhead == item.Subhead && s.Subhead != null) || (s.Head == item.head && s.Head != null))).OrderBy(s => s.Subhead == item.Subhead ? 0 : 1).Select(s => s.Particular).FirstOrDefault();
  
                 ValuationParticularsColl.Add(new Valuation_Particulars
                 {
@@ -316,8 +317,8 @@ namespace Claim_Management.ViewModel
             ValuationPhotoColl = new ObservableCollection<Valuation_Photo>( conn.GetList<Valuation_Photo>("where ref_no = '"+SqlQuote(refNo)+"'"));
 
             // The model name is looked up only for a positive ModalID, and it fills the Modal text
-            // shown on screen.
-            if (ClaimDetails.ModalID.HasValue && ClaimDetails.ModalID > 0)
+            // shown on screen. A reference that matches no claim leaves ClaimDetails null.
+            if (ClaimDetails != null && ClaimDetails.ModalID.HasValue && ClaimDetails.ModalID > 0)
             {
                 ClaimDetails.Modal = conn.GetList<Master_Modal>().Where(s => s.ID == ClaimDetails.ModalID).FirstOrDefault().Name;
             }
@@ -454,11 +455,12 @@ namespace Claim_Management.ViewModel
 
                         // The edit path does not match rows one by one. Every child row for this
                         // reference is deleted and then inserted again, so the keys are reset here
-                        // for the same reason as on insert.
-                        ValuationParticularsColl.ToList().ForEach(s => { s.rowid = 0; });
-                        ValuationDetailsColl.ToList().ForEach(s => { s.rowid = 0; });
-                        ValuationLaboursColl.ToList().ForEach(s => { s.rowid = 0; });
-                        ValuationPhotoColl.ToList().ForEach(s => { s.rowid = 0; });
+                        // for the same reason as on insert. Lines added since the load have no
+                        // reference yet (or another survey's), so each row is stamped with this one.
+                        ValuationParticularsColl.ToList().ForEach(s => { s.ref_no = ClaimDetails.ref_no; s.rowid = 0; });
+                        ValuationDetailsColl.ToList().ForEach(s => { s.ref_no = ClaimDetails.ref_no; s.rowid = 0; });
+                        ValuationLaboursColl.ToList().ForEach(s => { s.ref_no = ClaimDetails.ref_no; s.rowid = 0; });
+                        ValuationPhotoColl.ToList().ForEach(s => { s.ref_no = ClaimDetails.ref_no; s.rowid = 0; });
 
                        // Each delete and its re-insert run inside the same transaction. A failure
                        // part way through therefore leaves the earlier rows in place.
