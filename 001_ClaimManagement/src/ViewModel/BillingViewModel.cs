@@ -98,8 +98,9 @@ namespace Claim_Management.ViewModel {
             var conn = DBHelper.Instance.DBFactory;
             Ref_NoColl = new ObservableCollection<string>();
 
-            // Unbilled claims (Bill_No = 0) come first, newest claim date first, at most 10.
-            var refnoTop10 = DBHelper.Instance.DBFactory.Query<string>("select ref_no from Claim_Details where  Bill_No = 0 order by Claim_Date desc limit 10").AsList();
+            // Unbilled claims (Bill_No 0, or null as a saved survey leaves it) come first, newest
+            // claim date first, at most 10.
+            var refnoTop10 = DBHelper.Instance.DBFactory.Query<string>("select ref_no from Claim_Details where  ifnull(Bill_No, 0) = 0 order by Claim_Date desc limit 10").AsList();
             // When fewer than 10 are unbilled, the list is topped up with the newest claims of any
             // kind, so up to 10 entries are shown and a reference may appear twice.
             if(refnoTop10.Count() < 10) {
@@ -155,9 +156,8 @@ namespace Claim_Management.ViewModel {
                 if(ClaimDetails != null) {
                     if(ClaimDetails.Tax_Rate != null && ClaimDetails.Tax_Rate >0) {
                         // Tax applies to the valuation fee only, rounded to 2 places: fee 1500 at
-                        // 18% gives 270.00. A null valuation fee throws inside the try and the
-                        // totals stay unchanged.
-                        ClaimDetails.Service_Tax_Fee = Math.Round((decimal)ClaimDetails.Valuation_Fee * (decimal)ClaimDetails.Tax_Rate / 100, 2);
+                        // 18% gives 270.00. A null valuation fee counts as zero.
+                        ClaimDetails.Service_Tax_Fee = Math.Round((ClaimDetails.Valuation_Fee ?? 0) * (decimal)ClaimDetails.Tax_Rate / 100, 2);
                     }
                     if(ClaimDetails.Photo_Rate != null) {
                         if(ClaimDetails.Photo_Count != null) {
