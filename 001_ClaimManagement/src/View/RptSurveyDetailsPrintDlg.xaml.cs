@@ -49,19 +49,57 @@ namespace Claim_Management.View
                 return;
             }
 
+            // A reference that matches no claim closes the busy state without showing a report or
+            // a message.
+            ShowReport(TxtRefNo.Text);
+        }
+
+        /// <summary>
+        /// Shows the report of the claim with exactly this reference; nothing when there is none.
+        /// The survey page's Print uses it too.
+        /// </summary>
+        public void ShowReport(string refNo)
+        {
+            if (LoadClaim(refNo))
+            {
+                PrintReport();
+            }
+        }
+
+        /// <summary>
+        /// The report of the claim with exactly this reference as a PDF, for the survey page's
+        /// e-mail; null when there is no such claim.
+        /// </summary>
+        public byte[] RenderPdf(string refNo)
+        {
+            if (!LoadClaim(refNo))
+            {
+                return null;
+            }
+            var report = new LocalReport();
+            BuildReport(report);
+            return report.Render("PDF");
+        }
+
+        /// <summary>
+        /// Reads the claim with exactly this reference, its lines and the settings. Returns false
+        /// when no claim has the reference.
+        /// </summary>
+        private bool LoadClaim(string refNo)
+        {
             var connection = DBHelper.Instance.DBFactory;
 
 
             //Collect Claim Details
-            selectedClaim_Details = connection.GetList<Claim_Details>(new { ref_no = TxtRefNo.Text }).FirstOrDefault();
+            selectedClaim_Details = connection.GetList<Claim_Details>(new { ref_no = refNo }).FirstOrDefault();
 
             // The parts, labour and particulars are loaded only when the claim has an insurer;
-            // otherwise they stay as they were and are emptied later in PrintReport.
+            // otherwise they stay as they were and are emptied later in BuildReport.
             if (selectedClaim_Details != null)                                                                              
             {
                 if (selectedClaim_Details.Insurers_Id.HasValue)                                                             
                 {
-                    var insurer = connection.GetList<Master_Insurers>("Where ID = " + selectedClaim_Details.Insurers_Id).FirstOrDefault();
+                    master_Insurer = connection.GetList<Master_Insurers>("Where ID = " + selectedClaim_Details.Insurers_Id).FirstOrDefault();
                     // Only this lookup trims the reference; the labour and parts lookups pass it
                     // as stored.
                     ValuationParticularsColl = connection.Query<Valuation_Particulars>("select * from Valuation_Particulars Where ref_no = @RefNo", new { RefNo = selectedClaim_Details.ref_no.Trim() }).ToList();
@@ -74,12 +112,7 @@ namespace Claim_Management.View
             // receives a list holding a single null.
             MasterSettings = connection.Query<Master_Settings>("SELECT * FROM Master_Settings").FirstOrDefault();
 
-            // A reference that matches no claim closes the busy state without showing a report or
-            // a message.
-            if (selectedClaim_Details != null)
-            {
-                PrintReport();
-            }
+            return selectedClaim_Details != null;
         }
 
         private void btnExit_Click(object sender, RoutedEventArgs e)                                                    
@@ -111,6 +144,19 @@ namespace Claim_Management.View
             };
 
                                                           
+            BuildReport(dlg.reportViewer.LocalReport);
+
+            // The data sources and definition must be set before the refresh, which renders the
+            // report inside the modal preview.
+            dlg.reportViewer.RefreshReport();                                                                              
+            dlg.ShowDialog();                                                                                               
+        }
+
+        /// <summary>
+        /// Gives the report the loaded claim's data sources and the SurveyReport definition.
+        /// </summary>
+        private void BuildReport(LocalReport report)
+        {
             var DataSet1 = new ReportDataSource();
             var Master_InsurersSet1 = new ReportDataSource();
             var Agent_InfoSet2 = new ReportDataSource();
@@ -165,19 +211,19 @@ namespace Claim_Management.View
             // report cannot bind that data.
             DataSet1.Name = "ClaimDetails";                                                                               
             DataSet1.Value = new List<Claim_Details> {selectedClaim_Details};                                                
-            dlg.reportViewer.LocalReport.DataSources.Add(DataSet1);                                                         
+            report.DataSources.Add(DataSet1);                                                         
 
             Master_InsurersSet1.Name = "ValuationParticulars";
             Master_InsurersSet1.Value = ValuationParticularsColl;
-            dlg.reportViewer.LocalReport.DataSources.Add(Master_InsurersSet1);
+            report.DataSources.Add(Master_InsurersSet1);
 
             Agent_InfoSet2.Name = "ValuationDetails";
             Agent_InfoSet2.Value = ValuationDetailsColl;
-            dlg.reportViewer.LocalReport.DataSources.Add(Agent_InfoSet2);
+            report.DataSources.Add(Agent_InfoSet2);
 
             ValuationLaboursSet.Name = "ValuationLabours";
             ValuationLaboursSet.Value = ValuationLaboursColl;
-            dlg.reportViewer.LocalReport.DataSources.Add(ValuationLaboursSet);
+            report.DataSources.Add(ValuationLaboursSet);
 
 
 
@@ -185,13 +231,13 @@ namespace Claim_Management.View
             Settings.Name = "Settings";                                                                                     
             Settings.Value = new List<Master_Settings>() {MasterSettings};                                                       
                                                 
-            dlg.reportViewer.LocalReport.DataSources.Add(Settings);                                                        
+            report.DataSources.Add(Settings);                                                        
 
             // A SurveyReport.rdlc in the Reports folder beside the executable is used in place of
             // the embedded copy, so the layout can be changed without rebuilding.
             if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"))
             {
-                dlg.reportViewer.LocalReport.LoadReportDefinition(File.OpenRead(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"));
+                report.LoadReportDefinition(File.OpenRead(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"));
             }
             else
             {
@@ -200,13 +246,8 @@ namespace Claim_Management.View
                 // renaming or moving the file changes it.
                 var stream = assembly.GetManifestResourceStream                                                             
                     ("Claim_Management.Reports.SurveyReport.rdlc");
-                dlg.reportViewer.LocalReport.LoadReportDefinition(stream);                                                  
+                report.LoadReportDefinition(stream);                                                  
             }
-
-            // The data sources and definition must be set before the refresh, which renders the
-            // report inside the modal preview.
-            dlg.reportViewer.RefreshReport();                                                                              
-            dlg.ShowDialog();                                                                                               
         }
     }
 }

@@ -1,4 +1,5 @@
 using Claim_Management.Library;
+using Claim_Management.View;
 using ClaimManagementLib.Model;
 using Dapper;
 using System;
@@ -567,8 +568,16 @@ namespace Claim_Management.ViewModel
             SaveSurvey();
             return true;
         }
+        /// <summary>
+        /// Shows the saved survey's report through Survey Report Reprint's code, so it is the same
+        /// report, read from the database.
+        /// </summary>
         public void PrintSurvey()
         {
+            RptSurveyDetailsPrintDlg rpt = new RptSurveyDetailsPrintDlg();
+            rpt.ShowReport(ClaimDetails.ref_no);
+            // The dialog itself is never shown; closing it takes it off the application's windows.
+            rpt.Close();
         }
         #endregion
 
