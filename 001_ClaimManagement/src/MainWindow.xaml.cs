@@ -24,6 +24,11 @@ namespace Claim_Management
 
         public static RoutedCommand CommandSearchSurvey = new RoutedCommand();
 
+        /// <summary>
+        /// The survey page shown in the page area once startup is done; null until then.
+        /// </summary>
+        private SurveyDetails surveyDetailsPage;
+
         #endregion
 
         /// <summary>
@@ -100,6 +105,8 @@ namespace Claim_Management
             CommandSearchValuation.InputGestures.Add(new KeyGesture(Key.F6));
             CommandSearchSurvey.InputGestures.Add(new KeyGesture(Key.F1));
 
+            surveyDetailsPage = new SurveyDetails();
+            Navigate(surveyDetailsPage);
         }
 
         /// <summary>
@@ -182,6 +189,11 @@ namespace Claim_Management
         {
             Search search = new Search { Owner = Application.Current.MainWindow };
             search.ShowDialog();
+            // A chosen reference loads into the survey page; an empty one means nothing was chosen.
+            if (surveyDetailsPage != null && search.SelectedRef != null && search.SelectedRef.Length > 0)
+            {
+                surveyDetailsPage.LoadSurvey(search.SelectedRef);
+            }
         }
 
         private void Contact_Vendor_Click(object sender, RoutedEventArgs e)

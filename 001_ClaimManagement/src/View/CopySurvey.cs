@@ -44,6 +44,11 @@ namespace Claim_Management.View
             {
                 return;
             }
+            if (Vm.IsRefNoExists(Vm.Copy_To_Ref_No))
+            {
+                MessageBox.Show("Ref No " + Vm.Copy_To_Ref_No + " already exists", "Message");
+                return;
+            }
             if (MessageBox.Show("Do you want to Copy Survey? \n" + " from : " + Vm.Ref_No + "\n" + " To : " + Vm.Copy_To_Ref_No, "Message", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
