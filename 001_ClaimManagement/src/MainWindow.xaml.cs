@@ -155,6 +155,12 @@ namespace Claim_Management
             UiServices.ClearEffect(this);
         }
 
+        private void mnuBilling_Click(object sender, RoutedEventArgs e)
+        {
+            BillingDlg billing = new BillingDlg { Owner = this };
+            billing.ShowDialog();
+        }
+
         private void mnuBackup_Click(object sender, RoutedEventArgs e)
         {
             BackupDlg backup = new BackupDlg { Owner = this };
