@@ -222,11 +222,7 @@ namespace Claim_Management.View
         /// </summary>
         private void btnPastValuation_Click(object sender, RoutedEventArgs e)
         {
-            SearchAssessmentDetailsDlg search = new SearchAssessmentDetailsDlg
-            {
-                Owner = Application.Current.MainWindow,
-                DataContext = ((ViewModelLocator)Application.Current.FindResource("Locator")).SearchAssessment
-            };
+            SearchAssessmentDetailsDlg search = new SearchAssessmentDetailsDlg { Owner = Application.Current.MainWindow };
             search.SetModal(Vm.ClaimDetails.Modal);
             search.ShowDialog();
             if (search.selected_ValuationDetails != null)
