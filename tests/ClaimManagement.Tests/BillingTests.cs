@@ -27,9 +27,12 @@ namespace ClaimManagement.Tests
             using (new TestDatabase())
             {
                 var conn = DBHelper.Instance.DBFactory;
-                // A saved survey leaves Bill_No null; a zero is unbilled too.
                 conn.Insert(new Claim_Details { ref_no = "U-OLD", Claim_Date = Day, Bill_No = 0 });
-                conn.Insert(new Claim_Details { ref_no = "U-NEW", Claim_Date = Day.AddDays(1) });
+                // A new survey, as the survey page starts it, is unbilled.
+                Claim_Details survey = new SurveyDetailsViewModel().ClaimDetails;
+                survey.ref_no = "U-NEW";
+                survey.Claim_Date = Day.AddDays(1);
+                conn.Insert(survey);
                 for (int i = 1; i <= 10; i++)
                 {
                     conn.Insert(new Claim_Details { ref_no = "B" + i, Claim_Date = Day.AddDays(10 + i), Bill_No = i });

@@ -56,7 +56,7 @@ CREATE TABLE Master_Claim_Particulars (
 CREATE TABLE Claim_Details (
     ref_no VARCHAR(50) PRIMARY KEY,
     Claim_Date DATETIME,
-    Insurers_Id INTEGER REFERENCES Master_Insurers(ID),
+    Insurers_Id INTEGER,
     Party VARCHAR(50),
     Party_Address1 VARCHAR(50),
     Party_Address2 VARCHAR(50),
@@ -85,7 +85,7 @@ CREATE TABLE Claim_Details (
     Conveyance_Rate NUMERIC(10,2),
     Conveyance_Type INTEGER,
     ClaimType INTEGER,
-    ModalID INTEGER REFERENCES Master_Modal(ID),
+    ModalID INTEGER,
     Conveyance_Comment TEXT
 );
 

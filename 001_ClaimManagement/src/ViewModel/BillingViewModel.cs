@@ -98,9 +98,8 @@ namespace Claim_Management.ViewModel {
             var conn = DBHelper.Instance.DBFactory;
             Ref_NoColl = new ObservableCollection<string>();
 
-            // Unbilled claims (Bill_No 0, or null as a saved survey leaves it) come first, newest
-            // claim date first, at most 10.
-            var refnoTop10 = DBHelper.Instance.DBFactory.Query<string>("select ref_no from Claim_Details where  ifnull(Bill_No, 0) = 0 order by Claim_Date desc limit 10").AsList();
+            // Unbilled claims (Bill_No = 0) come first, newest claim date first, at most 10.
+            var refnoTop10 = DBHelper.Instance.DBFactory.Query<string>("select ref_no from Claim_Details where  Bill_No = 0 order by Claim_Date desc limit 10").AsList();
             // When fewer than 10 are unbilled, the list is topped up with the newest claims of any
             // kind, so up to 10 entries are shown and a reference may appear twice.
             if(refnoTop10.Count() < 10) {

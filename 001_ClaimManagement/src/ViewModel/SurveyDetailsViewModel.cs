@@ -341,7 +341,7 @@ namespace Claim_Management.ViewModel
                 { claimType = ClaimDetails.ClaimType.Value; }
             }
 
-            ClaimDetails = new Claim_Details { PolicyNo = "", Insurers_Id = 0, Party = "", Party_Address1 = "", Party_Address2 = "", Party_Address3 = "" };
+            ClaimDetails = new Claim_Details { PolicyNo = "", Insurers_Id = 0, Bill_No = 0, Party = "", Party_Address1 = "", Party_Address2 = "", Party_Address3 = "" };
             ClaimDetails.Claim_Date = DateTime.Today;
             ClaimDetails.Surveyor_Comments = "As per your instruction, I the under signed surveyor proceeded to - and found the damaged insured vehicle parked in the premises of the repairer for our inspection and final repair. After inspection  from out side and noting down the same. I instructed the repairer to dismentle such of the parts suffered damage in this accident. After through examination of each and every thing. Iassess the loss as here under :-";
             ClaimDetails.Remarks = "1. Damages are relevant to cause of accident. \r\n2. Documents & D.L. Verified is in order.\r\n3. Engine & Chassis No. physically verified and are tallying with documents.\r\n4. Digital Photos enclosed herewith.";
