@@ -46,8 +46,7 @@ namespace ClaimManagement.Tests
                 vm.LoadRefNo(" ab/1 ");
                 Assert.Equal("AB/1", vm.ClaimDetails.ref_no);
                 Assert.Equal("Swift", vm.ClaimDetails.Modal);
-
-                vm.LoadRefNo("AB/1");
+                Assert.Single(vm.ValuationParticularsColl);
                 Assert.Single(vm.ValuationDetailsColl);
                 Assert.Single(vm.ValuationPhotoColl);
 

@@ -50,12 +50,6 @@ namespace Claim_Management.View
                 Vm.refreshValuationPerticular();
                 return;
             }
-            // The lines are read by the reference exactly as given, so one typed in another case
-            // or with spaces is read again as stored.
-            if (Vm.ClaimDetails.ref_no != refNo)
-            {
-                Vm.LoadRefNo(Vm.ClaimDetails.ref_no);
-            }
             Vm.Ref_No = Vm.ClaimDetails.ref_no;
             Vm.Mode = "Edit";
         }

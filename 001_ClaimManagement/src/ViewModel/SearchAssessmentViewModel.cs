@@ -83,9 +83,11 @@ namespace Claim_Management.ViewModel
         /// </summary>
         public void Search(string text)
         {
-            Valuation_DetailsColl = new ObservableCollection<Valuation_Details>();
             if (Modal == null)
+            {
+                Valuation_DetailsColl = new ObservableCollection<Valuation_Details>();
                 return;
+            }
             Valuation_DetailsColl = new ObservableCollection<Valuation_Details>(DBHelper.Instance.DBFactory.Query<Valuation_Details>(
                 "select v.* from Valuation_Details v join Claim_Details c on c.ref_no = v.ref_no where c.ModalID = @ModalID and v.Details like @text order by v.LastUpdate desc",
                 new { ModalID = Modal.ID, text = "%" + text + "%" }));

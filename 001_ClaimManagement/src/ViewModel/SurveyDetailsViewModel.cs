@@ -304,13 +304,16 @@ namespace Claim_Management.ViewModel
         }
         /// <summary>
         /// The claim is matched by reference ignoring case and surrounding spaces. The child tables
-        /// are queried with the reference exactly as given.
+        /// are queried with the found claim's stored reference, or the reference as given when
+        /// none is found.
         /// </summary>
         public void LoadRefNo(string refNo)
         {
             var conn = DBHelper.Instance.DBFactory;
 
             ClaimDetails = conn.GetList<Claim_Details>().ToList().Where(s => s.ref_no.Trim().ToUpper() == refNo.Trim().ToUpper()).FirstOrDefault();
+            if (ClaimDetails != null)
+                refNo = ClaimDetails.ref_no;
 
             ValuationParticularsColl = new ObservableCollection<Valuation_Particulars>(conn.GetList<Valuation_Particulars>("where ref_no = '" + SqlQuote(refNo) + "'").OrderBy(s => s.Display_Order));
             ValuationDetailsColl = new ObservableCollection<Valuation_Details>(conn.GetList<Valuation_Details>("where ref_no = '" + SqlQuote(refNo) + "'").OrderBy(s => s.LastUpdate));
