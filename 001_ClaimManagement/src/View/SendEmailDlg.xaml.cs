@@ -42,14 +42,16 @@ namespace Claim_Management.View
             {
                 if (this.Vm.ClaimDetails.Insurers_Id != null)
                 {
-                    // If no insurer in the list has the claim's Insurers_Id, FirstOrDefault
-                    // returns null and reading EmailID throws.
-                    this.txtToEmail.Text = this.Vm.Insureres_Masters.Where(w => w.ID == this.Vm.ClaimDetails.Insurers_Id).FirstOrDefault().EmailID;
-                    InsurerName = this.Vm.Insureres_Masters.Where(w => w.ID == this.Vm.ClaimDetails.Insurers_Id).FirstOrDefault().Name;
+                    var insurer = this.Vm.Insureres_Masters.Where(w => w.ID == this.Vm.ClaimDetails.Insurers_Id).FirstOrDefault();
+                    if (insurer != null)
+                    {
+                        this.txtToEmail.Text = insurer.EmailID;
+                        InsurerName = insurer.Name;
+                    }
                 }
             }
-            // InsurerName stays empty when the claim has no insurer, so the greeting reads "Dear
-            // ,".
+            // InsurerName stays empty when no insurer is found for the claim, so the greeting
+            // reads "Dear ,".
             this.txtMessage.Text = "Dear " + InsurerName + ",\r\n\r\n" +
                                    "Please find the attached survey report herewith,\r\n\r\n" +
                                    "Party     :" + this.Vm.ClaimDetails.Party + "\r\n" +
