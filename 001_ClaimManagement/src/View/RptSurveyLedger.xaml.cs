@@ -73,8 +73,8 @@ namespace Claim_Management.View
                     return;
                 }
 
-                // The bill range filters on Claim_Date but sorts by Bill_Date.
-                selectedClaim_Details = Claim_Management.Library.DBHelper.Instance.DBFactory.GetList<Claim_Details>("Where Claim_Date >= date('" + Convert.ToDateTime(billFrom.Text).ConvertToDbStringDateOnly() + "') and Claim_Date <= date('" + Convert.ToDateTime(billTo.Text).ConvertToDbStringDateOnly() + "')").OrderBy(s => s.Bill_Date).ToList();
+                // The bill range filters and sorts on Bill_Date.
+                selectedClaim_Details = Claim_Management.Library.DBHelper.Instance.DBFactory.GetList<Claim_Details>("Where Bill_Date >= date('" + Convert.ToDateTime(billFrom.Text).ConvertToDbStringDateOnly() + "') and Bill_Date <= date('" + Convert.ToDateTime(billTo.Text).ConvertToDbStringDateOnly() + "')").OrderBy(s => s.Bill_Date).ToList();
             }
 
             if (rbtnByInsurer.IsChecked == true)

@@ -78,8 +78,8 @@ namespace Claim_Management.View
                     return;
                 }
 
-                // The bill range is also tested against Claim_Date.
-                selectedClaim_Details = Dapper.SqlMapper.Query<Claim_Details>(Claim_Management.Library.DBHelper.Instance.DBFactory, "select * from Claim_Details Where Claim_Date>=date('" + Convert.ToDateTime(billFrom.Text).ConvertToDbStringDateOnly() + "') and Claim_Date<=date('" + Convert.ToDateTime(billTo.Text).ConvertToDbStringDateOnly() + "')").OrderBy(s => s.Claim_Date).ToList();
+                // The bill range is tested against Bill_Date.
+                selectedClaim_Details = Dapper.SqlMapper.Query<Claim_Details>(Claim_Management.Library.DBHelper.Instance.DBFactory, "select * from Claim_Details Where Bill_Date>=date('" + Convert.ToDateTime(billFrom.Text).ConvertToDbStringDateOnly() + "') and Bill_Date<=date('" + Convert.ToDateTime(billTo.Text).ConvertToDbStringDateOnly() + "')").OrderBy(s => s.Claim_Date).ToList();
             }
 
             if (rbtnByInsurer.IsChecked == true)
