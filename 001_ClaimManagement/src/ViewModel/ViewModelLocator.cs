@@ -3,7 +3,8 @@ using GalaSoft.MvvmLight.Ioc;
 namespace Claim_Management.ViewModel
 {
     /// <summary>
-    /// The Locator resource of App.xaml: each view model is created once, on first use.
+    /// The Locator resource of App.xaml: each view model is created once, on first use, but
+    /// each valuation search dialog gets a new one.
     /// </summary>
     public class ViewModelLocator
     {
@@ -13,7 +14,6 @@ namespace Claim_Management.ViewModel
             SimpleIoc.Default.Register<SurveyDetailsViewModel>();
             SimpleIoc.Default.Register<BillingViewModel>();
             SimpleIoc.Default.Register<SearchViewModel>();
-            SimpleIoc.Default.Register<SearchAssessmentViewModel>();
             SimpleIoc.Default.Register<InsurersViewModel>();
         }
 
@@ -39,7 +39,7 @@ namespace Claim_Management.ViewModel
 
         public SearchAssessmentViewModel SearchAssessment
         {
-            get { return SimpleIoc.Default.GetInstance<SearchAssessmentViewModel>(); }
+            get { return new SearchAssessmentViewModel(); }
         }
 
         public InsurersViewModel Insurers
