@@ -1,3 +1,4 @@
+using System.Data;
 using System.Linq;
 using Claim_Management.Library;
 using ClaimManagementLib.Model;
@@ -63,7 +64,9 @@ namespace Claim_Management.ViewModel
             if (MasterSettings == null)
                 LoadContent();
             MasterSettings.LicenceNo = code;
-            SimpleCRUD.Update(DBHelper.Instance.DBFactory, MasterSettings);
+            // As an IDbConnection, so Update is SimpleCRUD's and not SQLiteConnection's event.
+            IDbConnection conn = DBHelper.Instance.DBFactory;
+            conn.Update(MasterSettings);
         }
 
         /// <summary>
