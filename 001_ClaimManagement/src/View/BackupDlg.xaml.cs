@@ -98,38 +98,12 @@ namespace Claim_Management.View
                 return;
             }
 
-            FileInfo srcFile = new FileInfo(originalDB);
-            FileInfo srcFileArchive = new FileInfo(originalDBArchive);
-            long srcFilelen = srcFile.Length;
-            long srcFilelenArchive = srcFileArchive.Length;
-            long targetFileLen = 0;
-            long targetFileLenArchive = 0;
-
             backupCopy = txtLocation.Text + "\\" + backupCopy;
             backupCopyArchive = txtLocation.Text + "\\" + backupCopyArchive;
 
-            if (File.Exists(backupCopy))
-            {
-                FileInfo tarFile = new FileInfo(backupCopy);
-                targetFileLen = tarFile.Length;
-            }
-
-            if (File.Exists(backupCopyArchive))
-            {
-                FileInfo tarFileArchive = new FileInfo(backupCopyArchive);
-                targetFileLenArchive = tarFileArchive.Length;
-            }
-
-            // A copy is made only when sizes differ; an existing target of the same length is kept
-            // as it is, even if its content differs.
-            if (srcFilelen != targetFileLen)
-            {
-                File.Copy(originalDB, backupCopy, true);
-            }
-            if (srcFilelenArchive != targetFileLenArchive)
-            {
-                File.Copy(originalDBArchive, backupCopyArchive, true);
-            }
+            // Both files are always copied, so an earlier backup of the same size is replaced too.
+            File.Copy(originalDB, backupCopy, true);
+            File.Copy(originalDBArchive, backupCopyArchive, true);
         }
         /// <summary>
         /// Output name is the source name without extension, plus the date when ticked, plus ".gz";
