@@ -16,8 +16,7 @@ namespace Claim_Management.View
     public partial class RptBillPrintDlg : Window
     {
         /// <summary>
-        /// Filled on each Print only when the claim has an insurer id; it is never reset, so a
-        /// claim without one keeps the insurer from an earlier lookup.
+        /// Filled on each Print from the claim's insurer id; null when the claim has none.
         /// </summary>
         public Master_Insurers MasterInsurers { get; set; }
         public Master_Settings MasterSettings { get; set; }
@@ -57,6 +56,7 @@ namespace Claim_Management.View
             selectedClaim_Details = cnn.Query<Claim_Details>("SELECT * FROM Claim_Details Where Bill_No = @BillNo", new { BillNo = TxtBillNumber.Text.Trim() }).FirstOrDefault();
             if (selectedClaim_Details != null)
             {
+                MasterInsurers = null;
                 if (selectedClaim_Details.Insurers_Id.HasValue)
                     MasterInsurers = cnn.GetList<Master_Insurers>("Where ID = " + selectedClaim_Details.Insurers_Id.ToString()).FirstOrDefault();
             }
@@ -146,7 +146,8 @@ namespace Claim_Management.View
                 fileStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Claim_Management.Reports.Billing.rdlc");
             }
 
-            prv.reportViewer.LocalReport.LoadReportDefinition(fileStream);
+            using (fileStream)
+                prv.reportViewer.LocalReport.LoadReportDefinition(fileStream);
             prv.reportViewer.RefreshReport();
             prv.ShowDialog();
         }
