@@ -94,7 +94,11 @@ namespace Claim_Management.View
             selectedClaim_Details = connection.GetList<Claim_Details>(new { ref_no = refNo }).FirstOrDefault();
 
             // The parts, labour and particulars are loaded only when the claim has an insurer;
-            // otherwise they stay as they were and are emptied later in BuildReport.
+            // otherwise they are emptied here and given as empty lists in BuildReport.
+            master_Insurer = null;
+            ValuationParticularsColl = null;
+            ValuationLaboursColl = null;
+            ValuationDetailsColl = null;
             if (selectedClaim_Details != null)                                                                              
             {
                 if (selectedClaim_Details.Insurers_Id.HasValue)                                                             
@@ -237,7 +241,8 @@ namespace Claim_Management.View
             // the embedded copy, so the layout can be changed without rebuilding.
             if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"))
             {
-                report.LoadReportDefinition(File.OpenRead(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"));
+                using (Stream file = File.OpenRead(System.Windows.Forms.Application.StartupPath + "\\Reports\\SurveyReport.rdlc"))
+                    report.LoadReportDefinition(file);
             }
             else
             {
