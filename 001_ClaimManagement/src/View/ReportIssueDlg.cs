@@ -69,10 +69,10 @@ namespace Claim_Management.View
             Button cmd = sender as Button;
             if (cmd.CommandParameter.ToString() == "Send")
             {
-                Master_Settings m = Dapper.SqlMapper.Query<ClaimManagementLib.Model.Master_Settings>(Library.DBHelper.Instance.DBFactory, "SELECT * FROM Master_Settings").FirstOrDefault();
+                Master_Settings m = Dapper.SqlMapper.Query<ClaimManagementLib.Model.Master_Settings>(Library.DBHelper.Instance.DBFactory, "SELECT * FROM Master_Settings").FirstOrDefault() ?? new Master_Settings();
                 string emailserver = m.EmailSMTPServer;
-                int emailport = m.EmailPort.Value;
-                bool emailenableSSL = m.EmailEnableSSL.Value;
+                int emailport = m.EmailPort.GetValueOrDefault();
+                bool emailenableSSL = m.EmailEnableSSL.GetValueOrDefault();
                 string emailUserName = m.EmailUserName;
                 string emailPassword = m.EmailPassword;
                 
