@@ -132,16 +132,16 @@ namespace Claim_Management.Library
             {
                 // VACUUM uses its own connection because SQLite refuses to vacuum inside a
                 // transaction, which the shared connection may hold.
-                SQLiteConnection connection = new SQLiteConnection(ConnectionString);
-                connection.Open();
-
-                using (SQLiteCommand command = connection.CreateCommand())
+                using (SQLiteConnection connection = new SQLiteConnection(ConnectionString))
                 {
-                    command.CommandText = "VACUUM";
-                    command.ExecuteNonQuery();
+                    connection.Open();
+
+                    using (SQLiteCommand command = connection.CreateCommand())
+                    {
+                        command.CommandText = "VACUUM";
+                        command.ExecuteNonQuery();
+                    }
                 }
-                connection.Close();
-                connection = null;
             }
             catch (Exception)
             {
@@ -159,16 +159,16 @@ namespace Claim_Management.Library
         {
             try
             {
-                SQLiteConnection connection = new SQLiteConnection(ConnectionStringArchive);
-                connection.Open();
-
-                using (SQLiteCommand command = connection.CreateCommand())
+                using (SQLiteConnection connection = new SQLiteConnection(ConnectionStringArchive))
                 {
-                    command.CommandText = "VACUUM";
-                    command.ExecuteNonQuery();
+                    connection.Open();
+
+                    using (SQLiteCommand command = connection.CreateCommand())
+                    {
+                        command.CommandText = "VACUUM";
+                        command.ExecuteNonQuery();
+                    }
                 }
-                connection.Close();
-                connection = null;
             }
             catch (Exception)
             {
