@@ -71,6 +71,7 @@ namespace Claim_Management.Library
                         // choice suppresses this check.
                         if (DateTime.Compare(DateTime.Now, RemaindLater) < 0)
                         {
+                            updateKey.Close();
                             return;
                         }
                     }
@@ -178,8 +179,10 @@ namespace Claim_Management.Library
             {
                 return "";
             }
-            string version = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
-            webResponse = null;
+            string version;
+            using (webResponse)
+            using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
+                version = reader.ReadToEnd();
             return version;
         }
 
