@@ -11,7 +11,7 @@ using Dapper;
 namespace Claim_Management.View
 {
     /// <summary>
-    /// Interaction logic for rptsurveyledgerdlg.xaml
+    /// Interaction logic for RptSurveyLedgerDlg.xaml
     /// </summary>
     public partial class RptSurveyLedger : Window
     {
