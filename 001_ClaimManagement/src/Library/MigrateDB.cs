@@ -67,18 +67,18 @@ namespace Claim_Management.Library
         /// <summary>
         /// Migratedb one step at a time.
         /// </summary>
-        private void DBMigrate(Version InstalledVersion, Version CurrentVersion)
+        private void DBMigrate(Version appVersion, Version installedVersion)
         {
-            // The first argument receives the application version from MigrateDb, so every step at
-            // or below it is run. Each step must therefore be safe to run again.
+            // Every step at or below the application version is run. Each step must therefore be
+            // safe to run again.
             foreach (Version version in VersionHistory)
             {
-                if (version <= InstalledVersion)
+                if (version <= appVersion)
                 {
                     switch (version.ToString())
                     {
                         case "2.0.0.0":
-                            updateToVer2000(version.ToString(), CurrentVersion.ToString());
+                            updateToVer2000(version.ToString(), installedVersion.ToString());
                             break;
                         default:
                             break;
@@ -87,7 +87,7 @@ namespace Claim_Management.Library
             }
         }
 
-        private void updateToVer2000(string ver, string currentVer)
+        private void updateToVer2000(string ver, string installedVer)
         {
             IEnumerable<dynamic> result = DBHelper.Instance.DBFactory.Query("PRAGMA table_info(Valuation_Details)");
             if (result != null)
@@ -96,7 +96,7 @@ namespace Claim_Management.Library
                 // does nothing, including the backup.
                 if (result.Where(s => s.name == "Recommented3_Amount").Count() == 0)
                 {
-                    takeBackupOfDataFile(currentVer.Replace(".", "-"));
+                    takeBackupOfDataFile(installedVer.Replace(".", "-"));
                     // The backup closed both connections, so this access opens a fresh main
                     // connection, and the archive one reopens below.
                     SQLiteConnection conn = DBHelper.Instance.DBFactory;
@@ -139,7 +139,7 @@ namespace Claim_Management.Library
         /// <summary>
         /// Take backup of DB file before migration
         /// </summary>
-        private void takeBackupOfDataFile(string currentVer)
+        private void takeBackupOfDataFile(string installedVer)
         {
             // Both files are closed before copying. Existing backups with the same name are
             // overwritten.
@@ -148,8 +148,8 @@ namespace Claim_Management.Library
             string srcDbFile = AppDomain.CurrentDomain.BaseDirectory + @"Data\ClaimManagement.db";
             string srcDbFilearchive = AppDomain.CurrentDomain.BaseDirectory + @"Data\ClaimManagementArchive.db";
 
-            string destnDbFile = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + "ClaimManagement" + currentVer + ".db";
-            string destnDbFilearchive = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + "ClaimManagementArchive" + currentVer + ".db";
+            string destnDbFile = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + "ClaimManagement" + installedVer + ".db";
+            string destnDbFilearchive = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + "ClaimManagementArchive" + installedVer + ".db";
 
             System.IO.File.Copy(srcDbFile, destnDbFile, true);
             System.IO.File.Copy(srcDbFilearchive, destnDbFilearchive, true);
