@@ -60,16 +60,16 @@ namespace Claim_Management.Library
                 RegistryKey updateKey = Registry.CurrentUser.OpenSubKey(regPath);
                 if (updateKey != null)
                 {
-                    String appCastUrl = "remindlater";
-                    object appCastUrlValue = updateKey.GetValue(appCastUrl);
-                    if (appCastUrlValue != null)
+                    String remindLaterName = "remindlater";
+                    object remindLaterValue = updateKey.GetValue(remindLaterName);
+                    if (remindLaterValue != null)
                     {
                         // Parsed as en-US text, so the result does not depend on the user's
                         // regional settings.
-                        DateTime RemaindLater = Convert.ToDateTime(appCastUrlValue.ToString(), CultureInfo.CreateSpecificCulture("en-US"));
+                        DateTime RemindLater = Convert.ToDateTime(remindLaterValue.ToString(), CultureInfo.CreateSpecificCulture("en-US"));
                         // The stored time is still in the future, so the user's "remind later"
                         // choice suppresses this check.
-                        if (DateTime.Compare(DateTime.Now, RemaindLater) < 0)
+                        if (DateTime.Compare(DateTime.Now, RemindLater) < 0)
                         {
                             updateKey.Close();
                             return;
