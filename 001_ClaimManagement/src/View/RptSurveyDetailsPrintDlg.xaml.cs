@@ -161,9 +161,9 @@ namespace Claim_Management.View
         /// </summary>
         private void BuildReport(LocalReport report)
         {
-            var DataSet1 = new ReportDataSource();
-            var Master_InsurersSet1 = new ReportDataSource();
-            var Agent_InfoSet2 = new ReportDataSource();
+            var ClaimDetailsSet = new ReportDataSource();
+            var ValuationParticularsSet = new ReportDataSource();
+            var ValuationDetailsSet = new ReportDataSource();
             var ValuationLaboursSet = new ReportDataSource();
             var Settings = new ReportDataSource();
 
@@ -172,13 +172,13 @@ namespace Claim_Management.View
             if (selectedClaim_Details.Less_Initial_Excess.HasValue == false)
                 selectedClaim_Details.Less_Initial_Excess = 0;
 
-            decimal Granttot = 0;
+            decimal GrandTotal = 0;
             // The grand total counts the three recommended amounts, the nil-depreciation amount of
             // each part, and the recommended labour amounts, then subtracts the excess. Empty
             // amounts are left out rather than counted as zero. For example, parts of 1200 and
             // 300, labour of 500 and an excess of 250 give 1750.
             if(ValuationDetailsColl !=null)
-            Granttot = ValuationDetailsColl.Where(s => s.Recommented1_Amount.HasValue).Sum(s => s.Recommented1_Amount.Value)+
+            GrandTotal = ValuationDetailsColl.Where(s => s.Recommented1_Amount.HasValue).Sum(s => s.Recommented1_Amount.Value)+
                     ValuationDetailsColl.Where(s => s.Recommented2_Amount.HasValue).Sum(s => s.Recommented2_Amount.Value)+
                     ValuationDetailsColl.Where(s => s.Recommented3_Amount.HasValue).Sum(s => s.Recommented3_Amount.Value)+
                     ValuationDetailsColl.Where(s => s.Nil_Deprn_Amount.HasValue).Sum(s => s.Nil_Deprn_Amount.Value)+
@@ -209,21 +209,21 @@ namespace Claim_Management.View
             
             // The amount in words is taken from the grand total after the excess, so it can differ
             // from the sum of the printed lines. When no parts were loaded, the total stays 0.
-            selectedClaim_Details.RSinWords = Number2WordUtility.AmountToWords(Granttot);                               
+            selectedClaim_Details.RSinWords = Number2WordUtility.AmountToWords(GrandTotal);                               
 
             // Each data source name has to match a dataset name inside SurveyReport.rdlc, or the
             // report cannot bind that data.
-            DataSet1.Name = "ClaimDetails";                                                                               
-            DataSet1.Value = new List<Claim_Details> {selectedClaim_Details};                                                
-            report.DataSources.Add(DataSet1);                                                         
+            ClaimDetailsSet.Name = "ClaimDetails";                                                                               
+            ClaimDetailsSet.Value = new List<Claim_Details> {selectedClaim_Details};                                                
+            report.DataSources.Add(ClaimDetailsSet);                                                         
 
-            Master_InsurersSet1.Name = "ValuationParticulars";
-            Master_InsurersSet1.Value = ValuationParticularsColl;
-            report.DataSources.Add(Master_InsurersSet1);
+            ValuationParticularsSet.Name = "ValuationParticulars";
+            ValuationParticularsSet.Value = ValuationParticularsColl;
+            report.DataSources.Add(ValuationParticularsSet);
 
-            Agent_InfoSet2.Name = "ValuationDetails";
-            Agent_InfoSet2.Value = ValuationDetailsColl;
-            report.DataSources.Add(Agent_InfoSet2);
+            ValuationDetailsSet.Name = "ValuationDetails";
+            ValuationDetailsSet.Value = ValuationDetailsColl;
+            report.DataSources.Add(ValuationDetailsSet);
 
             ValuationLaboursSet.Name = "ValuationLabours";
             ValuationLaboursSet.Value = ValuationLaboursColl;
