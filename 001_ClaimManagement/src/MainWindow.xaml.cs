@@ -141,7 +141,7 @@ namespace Claim_Management
             rptSurveyLedger.ShowDialog();
         }
 
-        private void mnuRptSalesTaxCollectionDetails_Click(object sender, RoutedEventArgs e)
+        private void mnuRptServiceTaxCollectionDetails_Click(object sender, RoutedEventArgs e)
         {
             rptServiceTaxCollectionDlg rptServicetaxCollection = new rptServiceTaxCollectionDlg { Owner = Application.Current.MainWindow };
             rptServicetaxCollection.ShowDialog();

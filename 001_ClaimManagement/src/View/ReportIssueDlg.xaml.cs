@@ -22,12 +22,12 @@ namespace Claim_Management.View
         public ReportIssueDlg()
         {
             InitializeComponent();
-            this.Loaded += new System.Windows.RoutedEventHandler(this.SendEmailDlg_Loaded);
+            this.Loaded += new System.Windows.RoutedEventHandler(this.ReportIssueDlg_Loaded);
          
 
         }
 
-        void SendEmailDlg_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        void ReportIssueDlg_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             AttachmentColl = new List<MailAttachment>();
             loadAttachments(); 

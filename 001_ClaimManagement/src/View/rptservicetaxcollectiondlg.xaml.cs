@@ -22,10 +22,10 @@ namespace Claim_Management.View
         public rptServiceTaxCollectionDlg()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(rptSalesTaxCollectionDlg_Loaded);
+            this.Loaded += new RoutedEventHandler(rptServiceTaxCollectionDlg_Loaded);
         }
 
-        void rptSalesTaxCollectionDlg_Loaded(object sender, RoutedEventArgs e)
+        void rptServiceTaxCollectionDlg_Loaded(object sender, RoutedEventArgs e)
         {
             LoadScreen();
         }
