@@ -148,7 +148,7 @@ namespace Claim_Management.View
         private void Button_Click_Attachment_Delete(object sender, RoutedEventArgs e)
         {
             Button cmd = sender as Button;
-            string path = ((Button)sender).Tag.ToString();
+            string path = cmd.Tag.ToString();
             if ( cmd.Tag.ToString() =="")
             {
                 MessageBox.Show("Logs can not be deleted..", "Message");

@@ -152,14 +152,14 @@ namespace Claim_Management.View
             // directly.
             if (btn.Tag.ToString().Length > 0)
             {
-                Process.Start(new ProcessStartInfo(((Button)sender).Tag.ToString()));
+                Process.Start(new ProcessStartInfo(btn.Tag.ToString()));
             }
         }
 
         private void Button_Click_Attachment_Delete(object sender, RoutedEventArgs e)
         { 
             var btn = sender as Button;
-            var path = ((Button)sender).Tag.ToString();
+            var path = btn.Tag.ToString();
             // The survey report is the one attachment with an empty path, so this check is what
             // stops it from being removed.
             if (btn.Tag.ToString() == "")

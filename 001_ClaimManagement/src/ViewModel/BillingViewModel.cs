@@ -161,7 +161,7 @@ namespace Claim_Management.ViewModel {
                     if(ClaimDetails.Photo_Rate != null) {
                         if(ClaimDetails.Photo_Count != null) {
                             // Example: 12 photos at 15 each gives a photo fee of 180.
-                            ClaimDetails.Photo_Fee = (decimal?)ClaimDetails.Photo_Count * ClaimDetails.Photo_Rate;
+                            ClaimDetails.Photo_Fee = ClaimDetails.Photo_Count * ClaimDetails.Photo_Rate;
                         }
                     }
 
@@ -183,7 +183,7 @@ namespace Claim_Management.ViewModel {
             // As an IDbConnection, so Update is SimpleCRUD's and not SQLiteConnection's event.
             IDbConnection conn = DBHelper.Instance.DBFactory;
             // A claim that already has a bill number is only updated; it never takes a new number.
-            if(ClaimDetails.Bill_No != null && (int)ClaimDetails.Bill_No >0) {
+            if(ClaimDetails.Bill_No != null && ClaimDetails.Bill_No >0) {
                 conn.Update(ClaimDetails);
                 return;
             }
