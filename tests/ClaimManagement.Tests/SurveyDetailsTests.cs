@@ -105,7 +105,7 @@ namespace ClaimManagement.Tests
         }
 
         [Fact]
-        public void RefreshValuationPerticularKeepsTextOfMatchingSubheadOrHead()
+        public void RefreshValuationParticularKeepsTextOfMatchingSubheadOrHead()
         {
             using (new TestDatabase())
             {
@@ -118,7 +118,7 @@ namespace ClaimManagement.Tests
                     new Valuation_Particulars { Head = "Accident", Subhead = "Where", Particular = "Pune" }
                 };
 
-                vm.refreshValuationPerticular();
+                vm.refreshValuationParticular();
 
                 var rows = vm.ValuationParticularsColl.ToList();
                 Assert.Equal(new[] { null, "Registration No", "Chassis No", "Engine No", "Driving Licence No", "Date and Place" }, rows.Select(s => s.Subhead));

@@ -38,11 +38,11 @@ namespace Claim_Management.View
             lstAttachment.ItemsSource = AttachmentColl;
             UpdateLayout();
             var InsurerName = "";
-            if (this.Vm.Insureres_Masters != null && this.Vm.ClaimDetails != null)
+            if (this.Vm.Insurers_Masters != null && this.Vm.ClaimDetails != null)
             {
                 if (this.Vm.ClaimDetails.Insurers_Id != null)
                 {
-                    var insurer = this.Vm.Insureres_Masters.Where(w => w.ID == this.Vm.ClaimDetails.Insurers_Id).FirstOrDefault();
+                    var insurer = this.Vm.Insurers_Masters.Where(w => w.ID == this.Vm.ClaimDetails.Insurers_Id).FirstOrDefault();
                     if (insurer != null)
                     {
                         this.txtToEmail.Text = insurer.EmailID;

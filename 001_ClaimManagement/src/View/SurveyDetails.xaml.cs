@@ -47,7 +47,7 @@ namespace Claim_Management.View
             {
                 MessageBox.Show("There is no survey with Ref No " + refNo, "Message");
                 Vm.clearScreen();
-                Vm.refreshValuationPerticular();
+                Vm.refreshValuationParticular();
                 return;
             }
             Vm.Ref_No = Vm.ClaimDetails.ref_no;
@@ -74,7 +74,7 @@ namespace Claim_Management.View
         {
             Vm.clearScreen();
             Vm.Ref_No = "";
-            Vm.refreshValuationPerticular();
+            Vm.refreshValuationParticular();
         }
 
         private void btnNew_Click(object sender, RoutedEventArgs e)
@@ -200,7 +200,7 @@ namespace Claim_Management.View
 
             long? insurerId = Vm.ClaimDetails.Insurers_Id;
             insurers.Vm.Refresh();
-            Vm.Insureres_Masters = new ObservableCollection<Master_Insurers>(insurers.Vm.Master_InsurersColl);
+            Vm.Insurers_Masters = new ObservableCollection<Master_Insurers>(insurers.Vm.Master_InsurersColl);
             // A new list can clear the box's choice, so the claim's insurer is set back.
             Vm.ClaimDetails.Insurers_Id = insurerId;
             Vm.RaisePropertyChanged("ClaimDetails");
@@ -208,7 +208,7 @@ namespace Claim_Management.View
 
         private void cmbClaimType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            Vm.refreshValuationPerticular();
+            Vm.refreshValuationParticular();
         }
 
         /// <summary>

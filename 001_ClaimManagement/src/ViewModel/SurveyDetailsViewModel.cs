@@ -19,7 +19,7 @@ namespace Claim_Management.ViewModel
         private ObservableCollection<string> _ref_NoColl;
         private string _copy_To_Ref_No;
         private ObservableCollection<string> _Master_Modal;
-        private ObservableCollection<Master_Insurers> _insureres;
+        private ObservableCollection<Master_Insurers> _insurers;
         private Claim_Details _claimDetails;
         private ObservableCollection<Valuation_Particulars> _valuation_Particulars;
         private ObservableCollection<Valuation_Details> _valuationDetails;
@@ -35,12 +35,8 @@ namespace Claim_Management.ViewModel
         /// </summary>
         public SurveyDetailsViewModel()
         {
-            bool isInDesignMode = base.IsInDesignMode;
             clearScreen();            
         }
-        #endregion
-        #region Commands
-
         #endregion
 
         #region Properties
@@ -96,15 +92,15 @@ namespace Claim_Management.ViewModel
                 }
             }
         }
-        public ObservableCollection<Master_Insurers> Insureres_Masters
+        public ObservableCollection<Master_Insurers> Insurers_Masters
         {
-            get { return _insureres; }
+            get { return _insurers; }
             set
             {
-                if (_insureres != value)
+                if (_insurers != value)
                 {
-                    _insureres = value;
-                    RaisePropertyChanged("Insureres_Masters");
+                    _insurers = value;
+                    RaisePropertyChanged("Insurers_Masters");
                 }
             }
         }
@@ -232,8 +228,8 @@ namespace Claim_Management.ViewModel
             UiServices.SetBusyState();
             var conn = DBHelper.Instance.DBFactory;
 
-            Insureres_Masters = new ObservableCollection<Master_Insurers>((conn.Query<Master_Insurers>("SELECT * FROM Master_Insurers order by Name")).ToArray());
-            RaisePropertyChanged("Insureres_Masters");
+            Insurers_Masters = new ObservableCollection<Master_Insurers>((conn.Query<Master_Insurers>("SELECT * FROM Master_Insurers order by Name")).ToArray());
+            RaisePropertyChanged("Insurers_Masters");
 
             ClaimTypeColl = new ObservableCollection<Master_ClaimType>(conn.GetList<Master_ClaimType>("Where Enabled =1").ToList());
             RaisePropertyChanged("ClaimTypeColl");
@@ -270,15 +266,15 @@ namespace Claim_Management.ViewModel
         /// Display_Order. Text the user already typed is kept when a master row has the same
         /// non-null Subhead or the same non-null Head.
         /// </summary>
-        public void refreshValuationPerticular()
+        public void refreshValuationParticular()
         {
             // With no claim type selected, the current list is left untouched.
             if (SelectedClaimType == null) return;
 
             // The old rows are copied out before Clear(), because their Particular text is still
             // needed for the match below.
-            List<Valuation_Particulars> ol1 = new List<Valuation_Particulars>();
-            ol1.AddRange(ValuationParticularsColl.ToArray());
+            List<Valuation_Particulars> oldParticulars = new List<Valuation_Particulars>();
+            oldParticulars.AddRange(ValuationParticularsColl.ToArray());
 
             ValuationParticularsColl.Clear();
 
@@ -287,7 +283,7 @@ namespace Claim_Management.ViewModel
                 // A row with the same Subhead wins over one that only shares the Head, so a
                 // heading row does not blank the lines under it. Otherwise the first match wins:
                 // if two old rows share a Head, the text from the earlier one is carried over.
-                string particular = ol1.Where(s => ((s.Subhead == item.Subhead && s.Subhead != null) || (s.Head == item.head && s.Head != null))).OrderBy(s => s.Subhead == item.Subhead ? 0 : 1).Select(s => s.Particular).FirstOrDefault();
+                string particular = oldParticulars.Where(s => ((s.Subhead == item.Subhead && s.Subhead != null) || (s.Head == item.head && s.Head != null))).OrderBy(s => s.Subhead == item.Subhead ? 0 : 1).Select(s => s.Particular).FirstOrDefault();
  
                 ValuationParticularsColl.Add(new Valuation_Particulars
                 {
@@ -300,7 +296,6 @@ namespace Claim_Management.ViewModel
                 });
                             }
 
-            ol1 = null;
         }
         /// <summary>
         /// The claim is matched by reference ignoring case and surrounding spaces. The child tables
@@ -583,10 +578,6 @@ namespace Claim_Management.ViewModel
             rpt.Close();
         }
         #endregion
-
-        #endregion
-
-        #region Commands
 
         #endregion
     }
