@@ -14,7 +14,7 @@ namespace Claim_Management.View
     /// </summary>
     public partial class SearchAssessmentDetailsDlg : Window
     {
-        string _btnSelect;
+        string _selectButtonText;
         public SearchAssessmentDetailsDlg()
         {
             InitializeComponent();
@@ -42,20 +42,20 @@ namespace Claim_Management.View
             }
         }
 
-        public string btnSelect
+        public string SelectButtonText
         {
             get
             {
-                if (string.IsNullOrEmpty(_btnSelect))
+                if (string.IsNullOrEmpty(_selectButtonText))
                 {
                     return "Select";
 
                 }
-                return _btnSelect;
+                return _selectButtonText;
             }
             set
             {
-                _btnSelect = value;
+                _selectButtonText = value;
             }
         }
         public void SetModal(string Modal)
